@@ -100,11 +100,10 @@ public static class Game
         // Yellow, red, green and pink, with the zero alpha that an inspector colour may have.
         card.colors = new[] { new Color(1, 1, 0, 0), new Color(1, 0, 0, 0), new Color(0, 1, 0, 0), new Color(1, .4f, .7f, 0) };
         DraggingScript drag = player.AddComponent<DraggingScript>();
-        drag.picked_sprite = Make("picked", player);
-        drag.picked_sprite.AddComponent<SpriteRenderer>().color = palette["white"];
+        (drag.picked_sprite, drag.not_picked_sprite) = (Make("picked", player), Make("not picked", player));
+        drag.picked_sprite.AddComponent<SpriteRenderer>();
+        drag.not_picked_sprite.AddComponent<SpriteRenderer>();
         drag.picked_sprite.SetActive(false);
-        drag.not_picked_sprite = Make("not picked", player);
-        drag.not_picked_sprite.AddComponent<SpriteRenderer>().color = palette["white"];
         (drag.basic_color, drag.troll) = (palette["white"], palette["black"]);
         (drag.picked_NUMBER, drag.not_picked_NUMBER) = (palette["blue"], palette["light blue"]);
         (drag.picked_SHAPE, drag.not_picked_SHAPE) = (palette["orange"], palette["light orange"]);
@@ -163,16 +162,15 @@ public static class Game
         }
         else
         {
-            // A button's click: a public method of the persistent manager's components, with its one text argument if given.
-            MonoBehaviour target = null;
-            MethodInfo method = null;
-            foreach (MonoBehaviour b in new MonoBehaviour[] { Manager(), Manager()?.GetComponent<ButtonManager>(), Manager()?.GetComponent<SoundManager>() })
-                if (b != null && method == null && (method = b.GetType().GetMethod(verb, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)) != null)
-                    target = b;
-            ParameterInfo[] parameters = method?.GetParameters();
-            if (method == null || parameters.Length != words.Length - 1 || parameters.Any(p => p.ParameterType != typeof(string)))
+            // A button's click: a public method of the persistent manager's components, with its text argument if given.
+            GameManager gm = Manager();
+            var button = new MonoBehaviour[] { gm, gm.GetComponent<ButtonManager>(), gm.GetComponent<SoundManager>() }
+                .Select(b => (b, m: b.GetType().GetMethod(verb, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)))
+                .FirstOrDefault(x => x.m != null && x.m.GetParameters().Length == words.Length - 1
+                    && x.m.GetParameters().All(p => p.ParameterType == typeof(string)));
+            if (button.m == null)
                 return "unknown command: " + line.Trim();
-            method.Invoke(target, words.Skip(1).ToArray());
+            button.m.Invoke(button.b, words.Skip(1).ToArray());
         }
         Frames(frames_after_command);
         return Screen();
@@ -180,8 +178,7 @@ public static class Game
 
     static string Name(Color c) => palette.FirstOrDefault(p => p.Value == c).Key ?? c.ToString();
 
-    static string Describe(CardScript c) =>
-        $"{c.number_of_shapes} {(CardScript.SHAPE)c.shape_num} {(CardScript.COLOR)c.color_num}";
+    static string Describe(CardScript c) => $"{c.number_of_shapes} {(CardScript.SHAPE)c.shape_num} {(CardScript.COLOR)c.color_num}";
 
     public static string Screen()
     {
