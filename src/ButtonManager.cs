@@ -62,7 +62,8 @@ public class ButtonManager : MonoBehaviour
     {
         sound_manager.playSFX(SoundManager.SFX.BUTTON);
         // A short delay lets the click sound start before the scene changes.
-        yield return new WaitForSeconds(0.1f);
+        // It counts real time, so it also ends while the win screen has frozen time.
+        yield return new WaitForSecondsRealtime(0.1f);
 
         LoadScene(main_menu_name);
         if (gm != null)

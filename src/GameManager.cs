@@ -180,7 +180,7 @@ public class GameManager : MonoBehaviour
     void victory()
     {
         // Freezing time also stops WaitForSeconds coroutines until ReloadScene sets timeScale back
-        // to 1.
+        // to 1. The Main menu button waits in real time, so it still works on the win screen.
         Time.timeScale = 0f;
         win_screen.SetActive(true);
 

@@ -49,8 +49,17 @@ namespace UnityEngine
     public class WaitForSeconds
     {
         readonly float until;
-        public WaitForSeconds(float seconds) => until = Time.time + seconds;
-        internal bool Done => Time.time >= until;
+        readonly bool real;
+        public WaitForSeconds(float seconds) : this(seconds, false) { }
+        internal WaitForSeconds(float seconds, bool real) => (this.real, until) = (real, Now(real) + seconds);
+        static float Now(bool real) => real ? Time.realtimeSinceStartup : Time.time;
+        internal bool Done => Now(real) >= until;
+    }
+
+    // Counts real time, which a time scale of 0 does not hold.
+    public class WaitForSecondsRealtime : WaitForSeconds
+    {
+        public WaitForSecondsRealtime(float time) : base(time, true) { }
     }
 
     public static class Application
