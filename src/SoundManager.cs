@@ -34,6 +34,7 @@ public class SoundManager : MonoBehaviour
 
         // The saved mute state is used only if the closed_currectly key is 1; otherwise sound
         // starts unmuted.
+        // OnApplicationQuit sets the key when the game closes.
         if (PlayerPrefs.GetInt("closed_currectly") == 1)
             is_muted = (PlayerPrefs.GetInt("is_muted") == 1);
         else
@@ -63,6 +64,11 @@ public class SoundManager : MonoBehaviour
             background_music.volume = 0f;
         else
             background_music.volume = max_volume_lvl;
+    }
+
+    void OnApplicationQuit()
+    {
+        PlayerPrefs.SetInt("closed_currectly", 1);
     }
 
     public enum SFX { BUTTON, FAIL, WIN };
@@ -115,7 +121,7 @@ public class SoundManager : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
         while (a.isPlaying);
        
-        // Restores full volume even if the player muted during the effect.
-        background_music.volume = max_volume_lvl;
+        // Restores the music by the mute state, as startLevel does, in case the player muted during the effect.
+        background_music.volume = is_muted ? 0f : max_volume_lvl;
     }
 }

@@ -10,7 +10,13 @@ using Xunit;
 // Each test starts the game as the program does and closes it at the end.
 public class GameTest : IDisposable
 {
-    public GameTest() => Game.Start();
+    public GameTest()
+    {
+        // A test that mutes leaves the saved state muted; every test starts unmuted.
+        PlayerPrefs.SetInt("is_muted", 0);
+        Game.Start();
+    }
+
     public void Dispose() => Application.Quit();
 
     protected static GameManager Manager => Game.Manager();
