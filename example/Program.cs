@@ -29,12 +29,9 @@ public static class Game
     {
         Start();
         Console.WriteLine(Screen());
-        string line;
         do
-        {
-            line = Console.ReadLine() ?? "quit";
-            Console.WriteLine(Command(line));
-        } while (line.Trim() != "quit");
+            Console.WriteLine(Command(Console.ReadLine() ?? "quit"));
+        while (SceneManager.GetActiveScene().name != null);
     }
 
     public static void Start()

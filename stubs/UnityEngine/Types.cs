@@ -79,6 +79,7 @@ namespace UnityEngine
     }
 }
 
+// Only so that the scripts' `using UnityEngine.UI;` resolves.
 namespace UnityEngine.UI
 {
     class Graphic { }
