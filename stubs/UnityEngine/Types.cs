@@ -38,7 +38,6 @@ namespace UnityEngine
         public static void Break() { }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
     public class Camera : Component
