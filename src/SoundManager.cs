@@ -114,11 +114,11 @@ public class SoundManager : MonoBehaviour
             yield break;
 
         // Music is silenced while the effect plays and restored once it stops, checked every 0.1
-        // s.
+        // s of real time, so it also comes back on the win screen, where time is frozen.
         background_music.volume = 0f;
         a.Play();
         do
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSecondsRealtime(0.1f);
         while (a.isPlaying);
        
         // Restores the music by the mute state, as startLevel does, in case the player muted during the effect.

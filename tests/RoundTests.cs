@@ -90,6 +90,8 @@ public class RoundTests : GameTest
     {
         WinRegularGame();
         Assert.True(Manager.win_screen.activeSelf);
+        Game.Command("wait 1");
+        Assert.Equal(0.7f, Manager.GetComponent<AudioSource>().volume);
         Game.Command("MainMenuButton");
         Assert.Equal(Game.main_menu, SceneName);
         Assert.False(Manager.win_screen.activeSelf);
