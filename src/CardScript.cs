@@ -46,15 +46,15 @@ public class CardScript : MonoBehaviour
             case "NUMBER":
                 // The int overload excludes the upper bound, so this yields 1 to 4, matching the
                 // four card prefabs.
-                rand_num = (int)Random.Range(1, 5);
+                rand_num = Random.Range(1, 5);
                 break;
             case "COLOR":
                 // Yields 0 to 3 for the four colours; the result indexes colors[], which needs at
                 // least that many entries.
-                rand_num = (int)Random.Range(0, System.Enum.GetValues(typeof(COLOR)).Length);
+                rand_num = Random.Range(0, System.Enum.GetValues(typeof(COLOR)).Length);
                 break;
             case "SHAPE":
-                rand_num = (int)Random.Range(0, System.Enum.GetValues(typeof(SHAPE)).Length);
+                rand_num = Random.Range(0, System.Enum.GetValues(typeof(SHAPE)).Length);
                 break;
         }
         return rand_num;
