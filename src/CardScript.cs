@@ -1,5 +1,4 @@
 using UnityEngine;
-using static CardScript;
 
 public class CardScript : MonoBehaviour
 {
