@@ -58,7 +58,7 @@ public class ButtonManager : MonoBehaviour
         reset();
     }
 
-    IEnumerator MainMenuNumer()
+    IEnumerator LoadMainMenuAfterClick()
     {
         sound_manager.playSFX(SoundManager.SFX.BUTTON);
         // A short delay lets the click sound start before the scene changes.
@@ -71,7 +71,7 @@ public class ButtonManager : MonoBehaviour
     }
     public void MainMenuButton()
     {
-        StartCoroutine(MainMenuNumer());
+        StartCoroutine(LoadMainMenuAfterClick());
 
     }
 
